@@ -432,14 +432,13 @@ public class CanvasManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Renumbers labels after a removal by swapping the leading number. i/10 + 1 is the digit count
-    /// of the old number only if it was i+2: the label "11. X" at index 9 drops 1 character. Labels
-    /// whose old number had a different length lose the wrong amount of text.
+    /// Renumbers labels after a removal by swapping the leading number, whatever its length, up to
+    /// the first '.'.
     /// </summary>
     private void UpdateChoiceNumbers() {
         for (int i = 0; i < CurrentChoiceButtons.Count; i++) {
             TextMeshProUGUI trackerText = CurrentChoiceButtons[i].GetComponent<TextMeshProUGUI>();
-            trackerText.text = (i+1).ToString() + trackerText.text.Substring(i/10 + 1);
+            trackerText.text = (i+1).ToString() + trackerText.text.Substring(trackerText.text.IndexOf('.'));
         }
     }
 

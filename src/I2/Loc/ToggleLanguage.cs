@@ -17,6 +17,7 @@ namespace I2.Loc
 			int i = all_langs.IndexOf(LocalizationManager.CurrentLanguage);
 			if (i < 0) i = 0;
 			else i = (i + 1) % all_langs.Count;
+			LocalizationManager.CurrentLanguage = all_langs[i];
 
             // Re-schedules itself, so test repeats every 3 seconds.
             Invoke("test", 3);

@@ -1,0 +1,233 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ScreenTests {
+    [Theory]
+    [InlineData(true, "He", "he He him Him his His")]
+    [InlineData(false, "She", "she She her Her her Her")]
+    public void TitleButtonSetsPronounsFadesTheTitleAndPlaysTheOpening(bool isBoy, string pronoun, string pronouns) {
+        ExampleScene s = Play.Load();
+        Assert.Equal(s.Audio.HappyMusic, s.Audio.CurrentMusicAudioClip);
+        Assert.True(s.Audio.MusicAudioSources[1].isPlaying);
+
+        (isBoy ? s.HeButton : s.SheButton).Click();
+        Host.Run(0.5f);
+        Assert.InRange(s.Canvas.TitlePanel.alpha, 0.45f, 0.55f);
+        (isBoy ? s.SheButton : s.HeButton).Click();
+        Host.Run(0.6f);
+        Assert.False(s.Canvas.TitlePanel.gameObject.activeSelf);
+        Assert.Equal(pronouns, string.Join(" ", s.Dictionary.ReplacementVariables.Select(v => v.Value)));
+        Assert.Equal($"Bean stands in the atrium of the glorp. {pronoun} sees a zib ahead.", s.MainText().Single());
+        Host.Run(2f);
+        Assert.Equal(new[] { "Bean wakes up somewhere bright.", "Everyone around speaks in strange sounds." }, s.MainText().Skip(1));
+        Assert.Equal(new[] { "1. Continue." }, s.Choices());
+    }
+
+    [Fact]
+    public void MovingEntersTheRoomAndSwitchesItsAmbience() {
+        ExampleScene s = Play.InAtrium();
+        s.ToShop.SelectOption();
+        Host.Step();
+        Assert.Equal(new[] { "The zib is full of shiny things." }, s.MainText());
+        Assert.Equal(new[] { "1. Back to the atrium." }, s.Choices());
+        Assert.Equal(s.Shop.AmbientAudio, s.Audio.CurrentAmbientAudioClip);
+
+        s.Canvas.ResetCanvas();
+        Host.Step();
+        Assert.Equal(new[] { "1. Back to the atrium." }, s.Choices());
+        Assert.Equal(s.Atrium.AmbientAudio, s.Audio.AmbientAudioSources[1].clip);
+    }
+
+    [Fact]
+    public void RoomSkipsADestroyedStartingOptionAndGoingBackKeepsTheText() {
+        ExampleScene s = Play.InAtrium();
+        Object.Destroy(s.Talk.gameObject);
+        s.Canvas.AppendToMainText("Earlier.");
+        Host.Step();
+        Assert.Contains("null choice", Play.Errors(s.Atrium.GoBackToRoomStart));
+        Host.Step();
+        Assert.Equal(3, s.MainText().Count);
+        Assert.Equal(new[] { "1. Look at the sign.", "2. Go somewhere." }, s.Choices());
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    [InlineData(4)]
+    [InlineData(5)]
+    [InlineData(6)]
+    [InlineData(7)]
+    [InlineData(8)]
+    [InlineData(9)]
+    public void NumberKeyHighlightsOnPressAndChoosesOnRelease(int key) {
+        Color normal = new Color(1, 1, 1, 1), highlight = new Color(1, 1, 0, 1);
+        ExampleScene s = Play.Load(x => x.Canvas.ChoiceTemplate.GetComponent<Button>().colors = new ColorBlock { normalColor = normal, highlightedColor = highlight });
+        for (int i = 1; i <= 9; i++) {
+            int chosen = i;
+            UnityEventOption option = s.Option<UnityEventOption>("Option " + i);
+            option.MyEvent.AddListener(() => s.Canvas.AppendToMainText("Chose " + chosen));
+            s.Canvas.AppendChoice(option);
+        }
+        Button button = s.Canvas.ChoicePanel.GetChild(key - 1).GetComponent<Button>();
+        Host.Press((KeyCode)((int)KeyCode.Alpha1 + key - 1));
+        Host.Step();
+        Assert.Equal(highlight, button.colors.normalColor);
+        Assert.Empty(s.MainText());
+        Host.Release((KeyCode)((int)KeyCode.Keypad1 + key - 1));
+        Host.Step();
+        Assert.Equal(normal, button.colors.normalColor);
+        Assert.Equal(new[] { "Chose " + key }, s.MainText());
+    }
+
+    [Fact]
+    public void KeyPastTheChoiceCountIsIgnoredAndAClickChooses() {
+        ExampleScene s = Play.InAtrium();
+        Play.Tap(KeyCode.Alpha4);
+        Play.Tap(KeyCode.Keypad9);
+        Assert.Single(s.MainText());
+        s.Canvas.ChoicePanel.GetChild(1).GetComponent<Button>().Click();
+        Assert.Equal("Bean: Hello?", s.MainText().Last());
+    }
+
+    [Fact]
+    public void ChoicesAreNumberedAndRenumberedOnRemoval() {
+        ExampleScene s = Play.InAtrium();
+        s.Canvas.RemoveChoice(0);
+        Host.Step();
+        Assert.Equal(new[] { "1. Hello?", "2. Go somewhere." }, s.Choices());
+        s.Canvas.RemoveChoice(s.Parent);
+        Host.Step();
+        Assert.Equal(new[] { "1. Hello?" }, s.Choices());
+        s.Canvas.ClearChoices();
+        Host.Step();
+        Assert.Empty(s.Choices());
+        Assert.Equal(0, s.Canvas.CurrentChoiceCount);
+
+        for (int i = 0; i < 11; i++) s.Canvas.AppendChoice(s.Talk);
+        s.Canvas.RemoveChoice(0);
+        Host.Step();
+        Assert.Equal(Enumerable.Range(1, 10).Select(i => i + ". Hello?"), s.Choices());
+    }
+
+    [Fact]
+    public void NullChoicesAndBadIndicesAreLogged() {
+        ExampleScene s = Play.InAtrium();
+        Assert.Contains("Attempted to append a null choice", Play.Errors(() => s.Canvas.AppendChoice(null)));
+        string errors = Play.Errors(() => s.Canvas.RemoveChoice(3));
+        Assert.Contains("only [3] child GameObjects", errors);
+        Assert.Contains("only [3] items in the CurrentChoiceButtons", errors);
+        Assert.Contains("only [3] items in the CurrentChoices", errors);
+        Host.Step();
+        Assert.Equal(3, s.Choices().Count);
+    }
+
+    [Fact]
+    public void LookShowsItsDescriptionBeforeItsEvent() {
+        ExampleScene s = Play.InAtrium();
+        s.Look.SelectOption();
+        Host.Step();
+        Assert.Equal("The sign reads Glorp, and now Bean knows the word.", s.MainText().Last());
+        Assert.True(s.Dictionary.LookupDictionary["Mall"].Translated);
+    }
+
+    [Fact]
+    public void ParentOpensItsSubMenuAndBackRestoresTheRestSkippingDestroyed() {
+        ExampleScene s = Play.InAtrium();
+        Play.Tap(KeyCode.Alpha3);
+        Assert.Equal(new[] { "1. Walk into the zib.", "2. Back." }, s.Choices());
+        Object.Destroy(s.Look.gameObject);
+        Play.Tap(KeyCode.Alpha2);
+        Assert.Equal(new[] { "1. Hello?", "2. Go somewhere." }, s.Choices());
+    }
+
+    [Fact]
+    public void ParentWithNoSubOptionsRemovesItselfWhileShown() {
+        ExampleScene s = Play.InAtrium();
+        s.Canvas.AppendChoice(s.Option<ParentOption>("Nowhere."));
+        Host.Step();
+        Host.Step();
+        Assert.Equal(new[] { "1. Look at the sign.", "2. Hello?", "3. Go somewhere." }, s.Choices());
+    }
+
+    [Fact]
+    public void DialogueResponseIsSpokenOrActedThenRunsItsEvents() {
+        ExampleScene s = Play.Load();
+        s.Talk.PostResponseEvents.AddListener(() => s.Canvas.AppendToMainText("After."));
+        s.Talk.SelectOption();
+        s.Talk.TypeOfResponse = DialogueResponseOption.ResponseType.Action;
+        s.Talk.ResponseOverride = "Bean waves.";
+        s.Talk.SelectOption();
+        Host.Step();
+        Assert.Equal(new[] { "Bean: Hello?", "After.", "Bean waves.", "After." }, s.MainText());
+        Assert.Contains("<i>Bean waves.</i>", s.Canvas.DescriptionScrollContent.GetChild(2).GetComponent<TMPro.TextMeshProUGUI>().text);
+    }
+
+    [Fact]
+    public void EscapeTogglesThePauseMenuAndQuitEndsTheGame() {
+        ExampleScene s = Play.Load();
+        Play.Tap(KeyCode.Escape);
+        Assert.True(s.Canvas.PauseMenu.activeSelf);
+        Play.Tap(KeyCode.Escape);
+        Assert.False(s.Canvas.PauseMenu.activeSelf);
+        Play.Tap(KeyCode.Escape);
+        s.QuitButton.Click();
+        Assert.False(Application.isPlaying);
+    }
+
+    [Fact]
+    public void AppendedTextIsParsedFadesInAndScrollsToTheNewest() {
+        ExampleScene s = Play.Load();
+        s.Canvas.AppendToMainText("A [shop].");
+        CanvasGroup entry = s.Canvas.DescriptionScrollContent.GetChild(0).GetComponent<CanvasGroup>();
+        Assert.Equal("<style=Standard>A <style=MinorBeanish>zib</style>.</style>", entry.GetComponent<TMPro.TextMeshProUGUI>().text);
+        Host.Run(0.26f);
+        Assert.InRange(entry.alpha, 0.45f, 0.6f);
+        Host.Run(0.26f);
+        Assert.Equal(1f, entry.alpha);
+        CanvasGroup scrollbar = s.Canvas.DescriptionScrollbar.GetComponent<CanvasGroup>();
+        Assert.Equal(0f, scrollbar.alpha);
+
+        s.Canvas.DescriptionScrollbar.value = 0.7f;
+        s.Canvas.DescriptionScrollContent.sizeDelta = new Vector2(600f, 400f);
+        s.Canvas.AppendToMainText("More.");
+        Host.Run(0.1f);
+        Assert.Equal(0f, s.Canvas.DescriptionScrollbar.value);
+        Assert.Equal(1f, scrollbar.alpha);
+
+        Assert.Contains("empty text", Play.Errors(() => s.Canvas.AppendToMainText("")));
+        s.Canvas.ClearMainText();
+        Host.Step();
+        Assert.Empty(s.MainText());
+    }
+
+    [Fact]
+    public void RoomDescriptionIsParsedAndTheTextPanelStaysBelowIt() {
+        ExampleScene s = Play.Load();
+        RectTransform panel = s.Add<MainTextScrollHeight>("Main Text").GetComponent<RectTransform>();
+        s.Canvas.UpdateRoomDescription("The [Mall].");
+        Assert.Equal("<style=Standard>The <style=MajorBeanish>Glorp</style>.</style>", s.Canvas.GeneralDescription.text);
+        s.Canvas.GeneralDescription.rectTransform.sizeDelta = new Vector2(500f, 120f);
+        Host.Step();
+        Assert.Equal(-120f, panel.offsetMax.y);
+        s.Canvas.ClearRoomDescription();
+        Assert.Equal("<style=Standard></style>", s.Canvas.GeneralDescription.text);
+    }
+
+    [Fact]
+    public void EndTitleWaitsThenFadesInAndOnlyThenIsClickable() {
+        ExampleScene s = Play.Load();
+        s.Canvas.FadeInEndTitle();
+        Host.Run(1.9f);
+        Assert.False(s.Canvas.EndTitlePanel.gameObject.activeSelf);
+        Host.Run(0.6f);
+        Assert.True(s.Canvas.EndTitlePanel.gameObject.activeSelf);
+        Assert.InRange(s.Canvas.EndTitlePanel.alpha, 0.3f, 0.7f);
+        Assert.False(s.Canvas.EndTitlePanel.interactable);
+        Host.Run(0.6f);
+        Assert.Equal(1f, s.Canvas.EndTitlePanel.alpha);
+        Assert.True(s.Canvas.EndTitlePanel.interactable);
+    }
+}
