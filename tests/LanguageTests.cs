@@ -1,0 +1,131 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class LanguageTests {
+    [Fact]
+    public void ParseStringStylesTermsByStateThenFillsVariablesInsideStandard() {
+        ExampleScene s = Play.Load();
+        s.Dictionary.ReplacementVariables[0].Value = "[Shop]";
+        Assert.Equal("<style=Standard><style=MajorBeanish>Glorp</style> <style=MinorBeanish>zib</style> [Shop]</style>",
+            s.Dictionary.ParseString("[Mall] [shop] <BeanHeSheLower>"));
+        s.Dictionary.TranslateTerm("Mall");
+        s.Dictionary.TranslateTerm("Shop");
+        Assert.Equal("<style=Standard><style=MajorEnglish>mall</style> <style=MinorEnglish>Shop</style></style>",
+            s.Dictionary.ParseString("[mall] [Shop]"));
+    }
+
+    [Fact]
+    public void LookupTableKeepsTheFirstOfADuplicateAndLogsIt() {
+        TranslationTerm second = new TranslationTerm { English = "Mall", EnglishLower = "mall", Beanish = "Other", BeanishLower = "other" };
+        string errors = Play.Errors(() => Play.Load(x => x.Dictionary.LanguageTerms.Add(second)));
+        Assert.Contains("two instances of Mall", errors);
+        Assert.Equal("Glorp", TranslationDictionary.Reference.LookupDictionary["Mall"].Beanish);
+    }
+
+    [Fact]
+    public void TranslateTermLogsUnknownIgnoresRepeatsAndNotifiesKeyTermsOnly() {
+        ExampleScene s = Play.Load();
+        Assert.Contains("Moon was not in the dictionary.", Play.Errors(() => s.Dictionary.TranslateTerm("Moon")));
+        s.Dictionary.TranslateTerm("Shop");
+        Host.Run(2f);
+        Assert.Equal(1f, s.Notice.TranslationNotificationBackground.rectTransform.anchorMin.x);
+        s.Dictionary.TranslateTerm("Mall");
+        s.Dictionary.TranslateTerm("Mall");
+        Host.Run(2f);
+        Assert.Equal(0.83f, s.Notice.TranslationNotificationBackground.rectTransform.anchorMin.x);
+        Host.Run(8f);
+        Assert.Equal(1f, s.Notice.TranslationNotificationBackground.rectTransform.anchorMin.x);
+        Assert.Single(s.Audio.SFXAudioSources.SelectMany(a => a.OneShots));
+    }
+
+    [Fact]
+    public void SortTermListOrdersByEnglish() {
+        ExampleScene s = Play.Load();
+        s.Dictionary.LanguageTerms.Insert(0, new TranslationTerm { English = "Toy" });
+        s.Dictionary.SortTermList();
+        Assert.Equal(new[] { "Mall", "Shop", "Toy" }, s.Dictionary.LanguageTerms.Select(t => t.English));
+    }
+
+    [Fact]
+    public void NoticeSlidesInBeanishCrossfadesToEnglishAndSlidesOutOneAtATime() {
+        ExampleScene s = Play.Load();
+        TranslationNotification n = s.Notice;
+        RectTransform notice = n.TranslationNotificationBackground.rectTransform;
+        n.ProcessNotification("Mall", "Glorp");
+        n.ProcessNotification("Shop", "Zib");
+        Host.Run(0.4f);
+        Assert.Equal(new Vector2(1f, 0.35f), notice.anchorMin);
+        Assert.Equal("<style=MajorBeanish>Glorp</style>", n.BeanishText.text);
+        Host.Run(0.2f);
+        Assert.Equal(new[] { n.NotificationSound }, s.Audio.SFXAudioSources[1].OneShots);
+        Assert.InRange(notice.anchorMin.x, 0.84f, 0.99f);
+        Host.Run(0.6f);
+        Assert.Equal(new Vector2(0.83f, 0.35f), notice.anchorMin);
+        Assert.Equal(new Vector3(0f, -15f, 0f), notice.anchoredPosition3D);
+        Assert.Equal((1f, 0f), (n.BeanishText.color.a, n.EnglishText.color.a));
+
+        n.ChangeVisiblePosition(new Vector3(0f, -15f, 0f), new Vector2(0.66f, 0.35f), new Vector2(0.66f, 0.35f));
+        Assert.Equal(0.66f, notice.anchorMin.x);
+        Host.Run(1.6f);
+        Assert.Equal((0f, 1f), (n.BeanishText.color.a, n.EnglishText.color.a));
+        Assert.Equal("<style=MajorEnglish>Mall</style>", n.EnglishText.text);
+        Host.Run(4.5f);
+        Assert.Equal(new Vector2(1f, 0.35f), notice.anchorMin);
+        Assert.Equal("<style=MajorBeanish>Zib</style>", n.BeanishText.text);
+    }
+
+    [Fact]
+    public void VisiblePositionDoesNotSnapWhileHiddenOrSliding() {
+        ExampleScene s = Play.Load();
+        RectTransform notice = s.Notice.TranslationNotificationBackground.rectTransform;
+        Vector2 glossary = new Vector2(0.66f, 0.35f);
+        s.Notice.ChangeVisiblePosition(new Vector3(0f, -15f, 0f), glossary, glossary);
+        Assert.Equal(1f, notice.anchorMin.x);
+        s.Notice.ProcessNotification("Mall", "Glorp");
+        Host.Run(0.6f);
+        float sliding = notice.anchorMin.x;
+        s.Notice.ChangeVisiblePosition(new Vector3(0f, -15f, 0f), glossary, glossary);
+        Assert.Equal(sliding, notice.anchorMin.x);
+        Host.Run(0.6f);
+        Assert.Equal(glossary, notice.anchorMin);
+    }
+
+    [Fact]
+    public void GlossaryShiftsThePanelsSwapsTheButtonsAndListsKeyTerms() {
+        DictionaryShift glossary = null;
+        ExampleScene s = Play.Load(x => {
+            glossary = x.Add<DictionaryShift>("Glossary");
+            glossary.TermsText = x.Add<TextMeshProUGUI>("Terms", glossary);
+            glossary.DefinitionsText = x.Add<TextMeshProUGUI>("Definitions", glossary);
+            glossary.TopPanel = x.Add<RectTransform>("Top");
+            glossary.BottomPanel = x.Add<RectTransform>("Bottom");
+            glossary.TopPanel.anchorMin = new Vector2(0f, 0.6f);
+            glossary.OpenDictButton = x.Add<RectTransform>("Open").gameObject;
+            glossary.CloseDictButton = x.Add<RectTransform>("Close").gameObject;
+            (glossary.ShuffledAnchorMinX, glossary.ShuffledAnchorMaxX, glossary.ShuffledPivotX) = (0.2f, 0.7f, 0.1f);
+            (glossary.NormalAnchorMinX, glossary.NormalAnchorMaxX, glossary.NormalPivotX) = (0f, 1f, 0.5f);
+            glossary.gameObject.SetActive(false);
+        });
+        s.Dictionary.LanguageTerms.Add(new TranslationTerm { English = "Up", Beanish = "Ak", KeyTerm = true, Translated = true });
+
+        glossary.gameObject.SetActive(true);
+        Assert.Equal(new Vector2(0.2f, 0.6f), glossary.TopPanel.anchorMin);
+        Assert.Equal((0.7f, 0.1f), (glossary.BottomPanel.anchorMax.x, glossary.BottomPanel.pivot.x));
+        Assert.False(glossary.OpenDictButton.activeSelf);
+        Assert.True(glossary.CloseDictButton.activeSelf);
+        Assert.Equal("Ak\nGlorp\n", Play.Plain(glossary.TermsText.text).Replace("\r", ""));
+        Assert.Equal("Up\n???\n", Play.Plain(glossary.DefinitionsText.text).Replace("\r", ""));
+        s.Notice.ProcessNotification("Mall", "Glorp");
+        Host.Run(1.5f);
+        Assert.Equal(0.66f, s.Notice.TranslationNotificationBackground.rectTransform.anchorMin.x);
+
+        glossary.gameObject.SetActive(false);
+        Assert.Equal(new Vector2(0f, 0.6f), glossary.TopPanel.anchorMin);
+        Assert.Equal((1f, 0.5f), (glossary.BottomPanel.anchorMax.x, glossary.BottomPanel.pivot.x));
+        Assert.True(glossary.OpenDictButton.activeSelf);
+        Assert.False(glossary.CloseDictButton.activeSelf);
+        Assert.Equal(0.83f, s.Notice.TranslationNotificationBackground.rectTransform.anchorMin.x);
+    }
+}
