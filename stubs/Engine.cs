@@ -85,15 +85,9 @@ namespace UnityEngine {
 
         public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
 
-        /// <summary>Calls the named method, whatever its access, on each script of this object.</summary>
+        /// <summary>Calls the named method, whatever its access, on each script of this object that has it.</summary>
         public void SendMessage(string methodName, object value, SendMessageOptions options) {
-            bool received = false;
-            foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList()) {
-                received |= Host.Call(b, methodName, value);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver) {
-                Debug.LogError(string.Format("SendMessage {0} has no receiver!", methodName));
-            }
+            foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList()) Host.Call(b, methodName, value);
         }
 
         internal GameObject Clone(Transform parent) {
@@ -283,8 +277,8 @@ namespace UnityEngine {
             Call(b, "OnEnable");
         }
 
-        /// <summary>Finds the named method, private ones too, and calls it; false when there is none.</summary>
-        internal static bool Call(MonoBehaviour b, string name, params object[] args) {
+        /// <summary>Finds the named method, private ones too, and calls it, if there is one.</summary>
+        internal static void Call(MonoBehaviour b, string name, params object[] args) {
             if (!methods.TryGetValue((b.GetType(), name), out MethodInfo m)) {
                 for (Type t = b.GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType) {
                     m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
@@ -292,13 +286,12 @@ namespace UnityEngine {
                 }
                 methods[(b.GetType(), name)] = m;
             }
-            if (m == null) return false;
+            if (m == null) return;
             try {
                 m.Invoke(b, m.GetParameters().Length == 0 ? null : args);
             } catch (TargetInvocationException e) {
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
             }
-            return true;
         }
 
         internal static void Advance(Coroutine c) {

@@ -45,13 +45,13 @@ public class AreaTests {
 
     static SpaceSpaceRoom Space(ExampleScene s) {
         SpaceSpaceRoom r = s.Add<SpaceSpaceRoom>("Space");
-        r.CoasterEntranceOption = s.Option<UnityEventOption>("Coaster");
+        r.CoasterEntranceOption = s.Option("Coaster");
         (r.FingerTrapAttendant, r.NoFingerAttendant) = (s.Sequence("Trap accepted."), s.Sequence("No trap, no ride."));
-        (r.HitAlien, r.LeaveAlien, r.HitAstronaut, r.LeaveAstronaut, r.LeaveGame) = (s.Option<UnityEventOption>("Hit alien"),
-            s.Option<UnityEventOption>("Leave alien"), s.Option<UnityEventOption>("Hit astronaut"), s.Option<UnityEventOption>("Leave astronaut"), s.Option<UnityEventOption>("Stop"));
+        (r.HitAlien, r.LeaveAlien, r.HitAstronaut, r.LeaveAstronaut, r.LeaveGame) = (s.Option("Hit alien"),
+            s.Option("Leave alien"), s.Option("Hit astronaut"), s.Option("Leave astronaut"), s.Option("Stop"));
         (r.HitAlienSequence, r.LeaveAlienSequence, r.HitAstronautSequence, r.LeaveAstronautSequence) = (s.Sequence("+"), s.Sequence("-"), s.Sequence("-"), s.Sequence("+"));
-        (r.SpeakWithGirl, r.WaveAtGirl, r.PlayGameOption, r.LeaveArcade) = (s.Option<UnityEventOption>("Speak"), s.Option<UnityEventOption>("Wave"),
-            s.Option<UnityEventOption>("Play"), s.Option<UnityEventOption>("Leave arcade"));
+        (r.SpeakWithGirl, r.WaveAtGirl, r.PlayGameOption, r.LeaveArcade) = (s.Option("Speak"), s.Option("Wave"),
+            s.Option("Play"), s.Option("Leave arcade"));
         (r.GetFingerTrap, r.NotEnoughFingerTrap, r.GetMiniBear, r.NotEnoughMiniBear) = (s.Sequence("Got trap"), s.Sequence("No trap"), s.Sequence("Got bear"), s.Sequence("No bear"));
         (r.GetSlinky, r.NotEnoughSlinky, r.GetPurpleHat, r.NotEnoughPurpleHat) = (s.Sequence("Got slinky"), s.Sequence("No slinky"), s.Sequence("Got hat"), s.Sequence("No hat"));
         (r.GetMysteryPrize, r.NotEnoughMysteryPrize) = (s.Sequence("Got prize"), s.Sequence("No prize"));
@@ -135,13 +135,13 @@ public class AreaTests {
 
     static EuropaRoom Europa(ExampleScene s) {
         EuropaRoom e = s.Add<EuropaRoom>("Europa");
-        e.FountainV1StartTextSequence = s.Sequence("Fountain one.", s.Option<UnityEventOption>("Old man"), s.Option<UnityEventOption>("Adults"),
-            s.Option<UnityEventOption>("Shinies"), s.Option<UnityEventOption>("Books"));
-        e.FountainV2StartTextSequence = s.Sequence("Fountain two.", s.Option<UnityEventOption>("Posters"), s.Option<UnityEventOption>("Girls"), s.Option<UnityEventOption>("Boy"));
-        (e.AskAboutLottery, e.PlaceTicket, e.UseSword, e.Leave) = (s.Option<UnityEventOption>("Ask"), s.Option<UnityEventOption>("Place"),
-            s.Option<UnityEventOption>("Sword"), s.Option<UnityEventOption>("Leave"));
-        (e.KingTalk, e.QueenTalk, e.Escalator, e.CheckTrash, e.LeaveKingQueen) = (s.Option<UnityEventOption>("King"), s.Option<UnityEventOption>("Queen"),
-            s.Option<UnityEventOption>("Escalator"), s.Option<UnityEventOption>("Trash"), s.Option<UnityEventOption>("Bye"));
+        e.FountainV1StartTextSequence = s.Sequence("Fountain one.", s.Option("Old man"), s.Option("Adults"),
+            s.Option("Shinies"), s.Option("Books"));
+        e.FountainV2StartTextSequence = s.Sequence("Fountain two.", s.Option("Posters"), s.Option("Girls"), s.Option("Boy"));
+        (e.AskAboutLottery, e.PlaceTicket, e.UseSword, e.Leave) = (s.Option("Ask"), s.Option("Place"),
+            s.Option("Sword"), s.Option("Leave"));
+        (e.KingTalk, e.QueenTalk, e.Escalator, e.CheckTrash, e.LeaveKingQueen) = (s.Option("King"), s.Option("Queen"),
+            s.Option("Escalator"), s.Option("Trash"), s.Option("Bye"));
         (e.KingTalkFirstTime, e.KingTalkNormal) = (s.Sequence("Who are you?"), s.Sequence("You again."));
         (e.Atrium, e.AtriumEuropaMove) = (s.Atrium, s.ToShop);
         return e;
@@ -214,8 +214,8 @@ public class AreaTests {
         FoodCourtRoom f = s.Add<FoodCourtRoom>("Food Court");
         (f.MoveToFoodCourtOption, f.FoodCourtMoveOptions, f.AlternateLeaveFoodCourt) = (s.ToShop, s.Parent, s.Option<MoveOption>("Leave with Kip"));
         s.Parent.SubOptions.AddRange(new[] { s.Option<MoveOption>("A"), s.Option<MoveOption>("B"), s.Option<MoveOption>("C") });
-        (f.YoungBoyInteractOption, f.ChocolateFountainInteractOption, f.ApproachKipOption) = (s.Option<UnityEventOption>("Boy"),
-            s.Option<UnityEventOption>("Fountain"), s.Option<UnityEventOption>("Approach the boy."));
+        (f.YoungBoyInteractOption, f.ChocolateFountainInteractOption, f.ApproachKipOption) = (s.Option("Boy"),
+            s.Option("Fountain"), s.Option("Approach the boy."));
         (f.LookNorth, f.LookWest) = (s.Option<LookOption>("North"), s.Option<LookOption>("West"));
         (f.BaseKipStart, f.IKipStart, f.HotDogHelpKipStart) = (s.Sequence("Kip stares."), s.Sequence("Kip talks."), s.Sequence("Kip follows."));
         (f.NoKipStart, f.EndingSequence) = (s.Sequence("No hot dogs for you."), s.Sequence("Ending."));

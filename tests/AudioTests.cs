@@ -33,6 +33,7 @@ public class AudioTests {
         s.Audio.SwitchAmbientTracks(s.Atrium.AmbientAudio, 4f);
         Host.Run(1f);
         s.Audio.SwitchAmbientTracks(s.Shop.AmbientAudio, 0.5f);
+        Assert.Equal(1f, first.volume);
         Host.Run(1f);
         Assert.Equal((0f, false), (first.volume, first.isPlaying));
         Assert.Equal(s.Shop.AmbientAudio, s.Audio.CurrentAmbientAudioClip);
@@ -50,39 +51,41 @@ public class AudioTests {
         Assert.Equal(new[] { a, c }, s.Audio.SFXAudioSources[1].OneShots);
     }
 
-    static Slider Slider(ExampleScene x, System.Collections.Generic.List<Slider> group) {
-        Slider slider = x.Add<Slider>("Slider");
-        group.Add(slider);
-        return slider;
+    static readonly string[] Names = { "MasterVolume", "MusicVolume", "AmbientVolume", "SFXVolume" };
+
+    /// <summary>Two linked sliders in each of the four groups, in that order.</summary>
+    static Slider[][] Sliders(ExampleScene x) =>
+        new[] { x.Audio.MasterVolumeSliders, x.Audio.MusicVolumeSliders, x.Audio.AmbientVolumeSliders, x.Audio.SFXVolumeSliders }.Select(group => {
+            for (int i = 0; i < 2; i++) {
+                group.Add(x.Add<Slider>("Slider"));
+                group[i].value = 0.3f;
+            }
+            return group.ToArray();
+        }).ToArray();
+
+    [Theory]
+    [InlineData(-60f, 0f)]
+    [InlineData(-20f, 0.5f)]
+    [InlineData(10f, 1.25f)]
+    public void SlidersStartFromTheMixer(float decibels, float expected) {
+        Slider[][] sliders = null;
+        Play.Load(x => {
+            sliders = Sliders(x);
+            foreach (string name in Names) x.Audio.MainMixer.SetFloat(name, decibels);
+        });
+        Assert.All(sliders.SelectMany(group => group), slider => Assert.Equal(expected, slider.value));
     }
 
     [Fact]
-    public void SlidersStartFromTheMixerAndMovingOneKeepsItsGroupAndSetsTheMixer() {
-        Slider master = null, otherMaster = null, music = null, ambient = null, sfx = null;
-        ExampleScene s = Play.Load(x => {
-            master = Slider(x, x.Audio.MasterVolumeSliders);
-            otherMaster = Slider(x, x.Audio.MasterVolumeSliders);
-            music = Slider(x, x.Audio.MusicVolumeSliders);
-            ambient = Slider(x, x.Audio.AmbientVolumeSliders);
-            sfx = Slider(x, x.Audio.SFXVolumeSliders);
-            x.Audio.MainMixer.SetFloat("MasterVolume", -20f);
-            x.Audio.MainMixer.SetFloat("MusicVolume", 10f);
-            x.Audio.MainMixer.SetFloat("AmbientVolume", -60f);
-        });
-        Assert.Equal(new[] { 0.5f, 0.5f, 1.25f, 0f, 1f }, new[] { master, otherMaster, music, ambient, sfx }.Select(x => x.value));
-
-        float Mixer(string name) {
-            s.Audio.MainMixer.GetFloat(name, out float value);
-            return value;
+    public void MovingASliderKeepsItsGroupEqualAndSetsTheMixerByBand() {
+        Slider[][] sliders = null;
+        ExampleScene s = Play.Load(x => sliders = Sliders(x));
+        float[] moved = { 0.04f, 0.75f, 1.25f, 2f }, kept = { 0.04f, 0.75f, 1.25f, 1.5f }, decibels = { -80f, -10f, 10f, 20f };
+        for (int g = 0; g < 4; g++) {
+            sliders[g][1].value = moved[g];
+            s.Audio.MainMixer.GetFloat(Names[g], out float value);
+            Assert.Equal((kept[g], kept[g], decibels[g]), (sliders[g][0].value, sliders[g][1].value, value));
         }
-        otherMaster.value = 0.04f;
-        Assert.Equal((0.04f, -80f), (master.value, Mixer("MasterVolume")));
-        music.value = 0.75f;
-        Assert.Equal(-10f, Mixer("MusicVolume"));
-        sfx.value = 1.5f;
-        Assert.Equal(20f, Mixer("SFXVolume"));
-        ambient.value = 2f;
-        Assert.Equal(20f, Mixer("AmbientVolume"));
     }
 
     [Fact]

@@ -80,4 +80,6 @@ static class Play {
         option.OptionText = text;
         return option;
     }
+
+    public static UnityEventOption Option(this ExampleScene scene, string text) => scene.Option<UnityEventOption>(text);
 }

@@ -26,6 +26,48 @@ public class ScreenTests {
     }
 
     [Fact]
+    public void AwakeClearsLeftoverInterface() {
+        ExampleScene s = Play.Load(x => {
+            x.Add<TMPro.TextMeshProUGUI>("Old Choice", x.Canvas.ChoicePanel).text = "1. Old";
+            x.Add<TMPro.TextMeshProUGUI>("Old Text", x.Canvas.DescriptionScrollContent).text = "Old";
+            x.Canvas.GeneralDescription.text = "Old";
+            x.Canvas.DescriptionScrollbar.gameObject.GetComponent<CanvasGroup>().alpha = 1f;
+        });
+        Assert.Empty(s.Choices());
+        Assert.Empty(s.MainText());
+        Assert.Equal("<style=Standard></style>", s.Canvas.GeneralDescription.text);
+        Assert.Equal(0f, s.Canvas.DescriptionScrollbar.GetComponent<CanvasGroup>().alpha);
+    }
+
+    [Fact]
+    public void SecondManagersAreLoggedAndDestroyedAndTheFirstKept() {
+        CanvasManager canvas = null;
+        AudioManager audio = null;
+        TranslationDictionary dictionary = null;
+        Cutscenes cutscenes = null;
+        ExampleScene s = null;
+        string errors = Play.Errors(() => s = Play.Load(x => {
+            canvas = x.Add<CanvasManager>("Second Canvas");
+            (canvas.ChoiceTemplate, canvas.ChoicePanel, canvas.DescriptionScrollbar, canvas.GeneralDescription) =
+                (x.Canvas.ChoiceTemplate, x.Canvas.ChoicePanel, x.Canvas.DescriptionScrollbar, x.Canvas.GeneralDescription);
+            (canvas.DescriptionScrollContent, canvas.DescriptionScrollViewport) = (x.Canvas.DescriptionScrollContent, x.Canvas.DescriptionScrollViewport);
+            audio = x.Add<AudioManager>("Second Audio");
+            audio.MainMixer = x.Audio.MainMixer;
+            dictionary = x.Add<TranslationDictionary>("Second Dictionary");
+            cutscenes = x.Add<Cutscenes>("Second Cutscenes");
+        }));
+        Assert.Contains("only be one Canvas Manager", errors);
+        Assert.Contains("second AudioManager", errors);
+        Assert.Contains("two TranslationDictionary's", errors);
+        Assert.Contains("only be one Cutscenes", errors);
+        Assert.False(canvas || audio || dictionary || cutscenes);
+        Assert.Equal((s.Canvas, s.Audio, s.Dictionary), (CanvasManager.Reference, AudioManager.Reference, TranslationDictionary.Reference));
+
+        Host.Load(new GameObject("Empty"));
+        Assert.Contains("AudioManager is either not present", Play.Errors(() => Assert.False(AudioManager.Reference)));
+    }
+
+    [Fact]
     public void MovingEntersTheRoomAndSwitchesItsAmbience() {
         ExampleScene s = Play.InAtrium();
         s.ToShop.SelectOption();
@@ -63,30 +105,40 @@ public class ScreenTests {
     [InlineData(8)]
     [InlineData(9)]
     public void NumberKeyHighlightsOnPressAndChoosesOnRelease(int key) {
-        Color normal = new Color(1, 1, 1, 1), highlight = new Color(1, 1, 0, 1);
-        ExampleScene s = Play.Load(x => x.Canvas.ChoiceTemplate.GetComponent<Button>().colors = new ColorBlock { normalColor = normal, highlightedColor = highlight });
+        Color normal = new Color(1, 1, 1, 1), highlight = new Color(1, 1, 0, 1), pressed = new Color(0, 1, 0, 1), disabled = new Color(0, 0, 0, 1);
+        ColorBlock Block(Color resting, Color down) =>
+            new ColorBlock { normalColor = resting, highlightedColor = highlight, pressedColor = down, disabledColor = disabled, colorMultiplier = 2f, fadeDuration = 0.3f };
+        ExampleScene s = Play.Load(x => x.Canvas.ChoiceTemplate.GetComponent<Button>().colors = Block(normal, pressed));
         for (int i = 1; i <= 9; i++) {
             int chosen = i;
-            UnityEventOption option = s.Option<UnityEventOption>("Option " + i);
+            UnityEventOption option = s.Option("Option " + i);
             option.MyEvent.AddListener(() => s.Canvas.AppendToMainText("Chose " + chosen));
             s.Canvas.AppendChoice(option);
         }
         Button button = s.Canvas.ChoicePanel.GetChild(key - 1).GetComponent<Button>();
-        Host.Press((KeyCode)((int)KeyCode.Alpha1 + key - 1));
+        Host.Press(KeyCode.Alpha1 + key - 1);
+        Host.Step();
+        Assert.Equal(Block(highlight, pressed), button.colors);
+        Assert.Empty(s.MainText());
+        Host.Release(KeyCode.Keypad1 + key - 1);
+        Host.Step();
+        Assert.Equal(Block(normal, normal), button.colors);
+        Assert.Equal(new[] { "Chose " + key }, s.MainText());
+        Host.Press(KeyCode.Keypad1 + key - 1);
         Host.Step();
         Assert.Equal(highlight, button.colors.normalColor);
-        Assert.Empty(s.MainText());
-        Host.Release((KeyCode)((int)KeyCode.Keypad1 + key - 1));
+        Host.Release(KeyCode.Alpha1 + key - 1);
         Host.Step();
-        Assert.Equal(normal, button.colors.normalColor);
-        Assert.Equal(new[] { "Chose " + key }, s.MainText());
+        Assert.Equal(2, s.MainText().Count);
     }
 
     [Fact]
     public void KeyPastTheChoiceCountIsIgnoredAndAClickChooses() {
         ExampleScene s = Play.InAtrium();
-        Play.Tap(KeyCode.Alpha4);
-        Play.Tap(KeyCode.Keypad9);
+        for (int key = 3; key < 9; key++) {
+            Play.Tap(KeyCode.Alpha1 + key);
+            Play.Tap(KeyCode.Keypad1 + key);
+        }
         Assert.Single(s.MainText());
         s.Canvas.ChoicePanel.GetChild(1).GetComponent<Button>().Click();
         Assert.Equal("Bean: Hello?", s.MainText().Last());
@@ -110,6 +162,8 @@ public class ScreenTests {
         s.Canvas.RemoveChoice(0);
         Host.Step();
         Assert.Equal(Enumerable.Range(1, 10).Select(i => i + ". Hello?"), s.Choices());
+        s.Canvas.RemoveChoice(s.Talk);
+        Assert.Equal(9, s.Canvas.CurrentChoiceCount);
     }
 
     [Fact]
@@ -196,10 +250,12 @@ public class ScreenTests {
         Host.Run(0.1f);
         Assert.Equal(0f, s.Canvas.DescriptionScrollbar.value);
         Assert.Equal(1f, scrollbar.alpha);
+        s.Canvas.DescriptionScrollContent.sizeDelta = new Vector2(600f, 100f);
+        s.Canvas.ClearMainText();
+        Host.Run(0.1f);
+        Assert.Equal(0f, scrollbar.alpha);
 
         Assert.Contains("empty text", Play.Errors(() => s.Canvas.AppendToMainText("")));
-        s.Canvas.ClearMainText();
-        Host.Step();
         Assert.Empty(s.MainText());
     }
 
