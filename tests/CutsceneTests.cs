@@ -28,6 +28,7 @@ public class CutsceneTests {
     [Fact]
     public void EachPartWaitsForContinueWhichClearsTheChoices() {
         ExampleScene s = Play.Load();
+        s.Cutscenes.OpeningSequenceParts.Add(s.Sequence("Third part."));
         s.Cutscenes.PlayOpeningSequence();
         Host.Run(5f);
         Assert.Equal(2, s.MainText().Count);

@@ -150,9 +150,9 @@ public class ScreenTests {
         s.Canvas.RemoveChoice(0);
         Host.Step();
         Assert.Equal(new[] { "1. Hello?", "2. Go somewhere." }, s.Choices());
-        s.Canvas.RemoveChoice(s.Parent);
+        s.Canvas.RemoveChoice(s.Talk);
         Host.Step();
-        Assert.Equal(new[] { "1. Hello?" }, s.Choices());
+        Assert.Equal(new[] { "1. Go somewhere." }, s.Choices());
         s.Canvas.ClearChoices();
         Host.Step();
         Assert.Empty(s.Choices());
