@@ -162,6 +162,7 @@ public class AreaTests {
             Assert.Equal(i, errors.Split("null choice").Length - 1);
             done[i]();
         }
+        Assert.All(e.FountainV1StartTextSequence.FollowupOptions, Assert.Null);
         e.ArguingMenPostersDone();
         e.TwoGirlsDone();
         Play.Errors(() => {

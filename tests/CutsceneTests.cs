@@ -17,11 +17,14 @@ public class CutsceneTests {
         };
         for (int i = 0; i < plays.Length; i++) {
             plays[i].parts.Clear();
-            plays[i].parts.Add(s.Sequence("Part " + i));
+            plays[i].parts.Add(s.Sequence("Part " + i, s.Option("Next.")));
             plays[i].play();
             Host.Run(0.1f);
             Assert.Equal("Part " + i, s.MainText().Last());
+            Assert.Equal(new[] { "1. Next." }, s.Choices());
             c.ContinueSequence();
+            Host.Step();
+            Assert.Empty(s.Choices());
         }
     }
 

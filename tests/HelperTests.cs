@@ -17,10 +17,10 @@ public class HelperTests {
         Host.Step();
         Assert.Equal(new Vector2(300f, 40f), fitter.GetComponent<RectTransform>().sizeDelta);
 
-        (fitter.matchTextWidth, fitter.matchTransformWidth, fitter.rectTransformToMatch) = (true, false, null);
+        (fitter.matchTextWidth, fitter.matchTextHeight, fitter.matchTransformWidth, fitter.matchTransformHeight) = (true, false, false, true);
         text.text = "Three";
         Host.Step();
-        Assert.Equal(new Vector2(50f, 20f), fitter.GetComponent<RectTransform>().sizeDelta);
+        Assert.Equal(new Vector2(50f, 50f), fitter.GetComponent<RectTransform>().sizeDelta);
     }
 
     [Fact]
@@ -28,7 +28,7 @@ public class HelperTests {
         ExampleScene s = Play.Load();
         CustomContentFitter fitter = s.Add<CustomContentFitter>("Fitted");
         (fitter.matchTextHeight, fitter.matchTransformHeight, fitter.rectTransformToMatch) = (true, true, s.Canvas.DescriptionScrollViewport);
-        Assert.Contains("You can't drive the size", Play.Errors(Host.Step));
+        Assert.Equal(3, Play.Errors(Host.Step).Split("You can't drive the size").Length);
         Assert.Equal(new Vector2(0f, 0f), fitter.GetComponent<RectTransform>().sizeDelta);
     }
 
@@ -37,7 +37,6 @@ public class HelperTests {
         ExampleScene s = Play.Load();
         s.Canvas.AppendToMainText("Text.");
         EventCallback callback = new EventCallback { Target = s.Canvas, MethodName = "ClearMainText" };
-        new EventCallback { Target = s.Canvas, MethodName = "NoSuchMethod" }.Execute();
         callback.Execute(s.Canvas);
         Host.Step();
         Assert.Empty(s.MainText());

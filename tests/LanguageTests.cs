@@ -104,17 +104,22 @@ public class LanguageTests {
             glossary.TopPanel.anchorMin = new Vector2(0f, 0.6f);
             glossary.OpenDictButton = x.Add<RectTransform>("Open").gameObject;
             glossary.CloseDictButton = x.Add<RectTransform>("Close").gameObject;
+            glossary.CloseDictButton.SetActive(false);
             (glossary.ShuffledAnchorMinX, glossary.ShuffledAnchorMaxX, glossary.ShuffledPivotX) = (0.2f, 0.7f, 0.1f);
             (glossary.NormalAnchorMinX, glossary.NormalAnchorMaxX, glossary.NormalPivotX) = (0f, 1f, 0.5f);
             glossary.gameObject.SetActive(false);
         });
         s.Dictionary.LanguageTerms.Add(new TranslationTerm { English = "Up", Beanish = "Ak", KeyTerm = true, Translated = true });
+        void Shown(float min, float max, float pivot, bool open) {
+            foreach (RectTransform panel in new[] { glossary.TopPanel, glossary.BottomPanel }) {
+                Assert.Equal((min, max, pivot), (panel.anchorMin.x, panel.anchorMax.x, panel.pivot.x));
+            }
+            Assert.Equal(0.6f, glossary.TopPanel.anchorMin.y);
+            Assert.Equal((!open, open), (glossary.OpenDictButton.activeSelf, glossary.CloseDictButton.activeSelf));
+        }
 
         glossary.gameObject.SetActive(true);
-        Assert.Equal(new Vector2(0.2f, 0.6f), glossary.TopPanel.anchorMin);
-        Assert.Equal((0.7f, 0.1f), (glossary.BottomPanel.anchorMax.x, glossary.BottomPanel.pivot.x));
-        Assert.False(glossary.OpenDictButton.activeSelf);
-        Assert.True(glossary.CloseDictButton.activeSelf);
+        Shown(0.2f, 0.7f, 0.1f, true);
         Assert.Equal("Ak\nGlorp\n", Play.Plain(glossary.TermsText.text).Replace("\r", ""));
         Assert.Equal("Up\n???\n", Play.Plain(glossary.DefinitionsText.text).Replace("\r", ""));
         s.Notice.ProcessNotification("Mall", "Glorp");
@@ -122,10 +127,7 @@ public class LanguageTests {
         Assert.Equal(0.66f, s.Notice.TranslationNotificationBackground.rectTransform.anchorMin.x);
 
         glossary.gameObject.SetActive(false);
-        Assert.Equal(new Vector2(0f, 0.6f), glossary.TopPanel.anchorMin);
-        Assert.Equal((1f, 0.5f), (glossary.BottomPanel.anchorMax.x, glossary.BottomPanel.pivot.x));
-        Assert.True(glossary.OpenDictButton.activeSelf);
-        Assert.False(glossary.CloseDictButton.activeSelf);
+        Shown(0f, 1f, 0.5f, false);
         Assert.Equal(0.83f, s.Notice.TranslationNotificationBackground.rectTransform.anchorMin.x);
     }
 }

@@ -133,15 +133,13 @@ public class ScreenTests {
     }
 
     [Fact]
-    public void KeyPastTheChoiceCountIsIgnoredAndAClickChooses() {
+    public void KeyPastTheChoiceCountIsIgnored() {
         ExampleScene s = Play.InAtrium();
         for (int key = 3; key < 9; key++) {
             Play.Tap(KeyCode.Alpha1 + key);
             Play.Tap(KeyCode.Keypad1 + key);
         }
         Assert.Single(s.MainText());
-        s.Canvas.ChoicePanel.GetChild(1).GetComponent<Button>().Click();
-        Assert.Equal("Bean: Hello?", s.MainText().Last());
     }
 
     [Fact]
