@@ -84,6 +84,10 @@ public class AreaTests {
         Assert.False(s.ToShop);
         Assert.Equal("Bean stands in the atrium of the glorp.  sees a zib ahead.", s.MainText().Single());
         Assert.Equal(3, s.Choices().Count);
+        s.Atrium.FinishFood();
+        s.Atrium.FinishEuro();
+        s.Atrium.EnterRoom();
+        Assert.Equal("The end.", Last(s));
     }
 
     [Fact]
@@ -209,6 +213,10 @@ public class AreaTests {
         Assert.False(s.ToShop);
         Assert.Single(s.MainText());
         Assert.Equal(3, s.Choices().Count);
+        s.Atrium.FinishFood();
+        s.Atrium.FinishSpace();
+        s.Atrium.EnterRoom();
+        Assert.Equal("The end.", Last(s));
     }
 
     static FoodCourtRoom FoodCourt(ExampleScene s) {

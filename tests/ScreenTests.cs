@@ -260,12 +260,12 @@ public class ScreenTests {
     [Fact]
     public void RoomDescriptionIsParsedAndTheTextPanelStaysBelowIt() {
         ExampleScene s = Play.Load();
-        RectTransform panel = s.Add<MainTextScrollHeight>("Main Text").GetComponent<RectTransform>();
-        s.Canvas.UpdateRoomDescription("The [Mall].");
-        Assert.Equal("<style=Standard>The <style=MajorBeanish>Glorp</style>.</style>", s.Canvas.GeneralDescription.text);
-        s.Canvas.GeneralDescription.rectTransform.sizeDelta = new Vector2(500f, 120f);
+        RectTransform panel = s.Add<MainTextScrollHeight>("Main Text", s.Canvas.TitlePanel).GetComponent<RectTransform>();
+        s.Canvas.GeneralDescription.gameObject.AddComponent<ElvaTra.CustomContentFitter>().matchTextHeight = true;
+        s.Canvas.UpdateRoomDescription("The [Mall].\nIt is big.");
+        Assert.Equal("<style=Standard>The <style=MajorBeanish>Glorp</style>.\nIt is big.</style>", s.Canvas.GeneralDescription.text);
         Host.Step();
-        Assert.Equal(-120f, panel.offsetMax.y);
+        Assert.Equal(-40f, panel.offsetMax.y);
         s.Canvas.ClearRoomDescription();
         Assert.Equal("<style=Standard></style>", s.Canvas.GeneralDescription.text);
     }
