@@ -90,6 +90,9 @@ public class AreaTests {
         Assert.Equal("The end.", Last(s));
     }
 
+    const string Alien = @"^The machine rumbles and a \w+ alien pops out\.\|Alien: Grrlrrglrllwrrr(\|Bean doesn.+)?$";
+    const string Astronaut = @"^The machine shakes violently and an astronaut pops out of one of the holes\.\|Astronaut: \[A\] \[small\] \[step\] \[for\] \[one\]\.\.\.$";
+
     [Fact]
     public void ArcadeRoundsAddOrTakeATicketNeverBelowZeroThenShowTheTotal() {
         ExampleScene s = Load();
@@ -98,11 +101,15 @@ public class AreaTests {
         int aliens = 0;
         foreach (bool win in new[] { false, true, false, true }) {
             r.PlayGame();
+            Assert.StartsWith("Bean wanders around the cabinets", Last(s));
             for (int round = 0; round < 3; round++) {
+                int before = s.MainText().Count;
                 Play.Until(() => s.Canvas.CurrentChoiceCount == 3);
                 bool alien = s.Canvas.CurrentChoices[0] == r.HitAlien;
                 aliens += alien ? 1 : 0;
+                Assert.Matches(alien ? Alien : Astronaut, string.Join("|", s.MainText().Skip(before)));
                 ((Action)(alien ? (win ? r.HittingAlien : r.LeavingAlien) : (win ? r.LeavingAstronaut : r.HittingAstronaut)))();
+                Assert.Equal(win ? "+" : "-", Last(s));
                 r.GoToNextRound();
             }
             Play.Until(() => s.Canvas.CurrentChoiceCount == 3);

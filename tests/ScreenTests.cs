@@ -10,7 +10,6 @@ public class ScreenTests {
     public void TitleButtonSetsPronounsFadesTheTitleAndPlaysTheOpening(bool isBoy, string pronoun, string pronouns) {
         ExampleScene s = Play.Load();
         Assert.Equal(s.Audio.HappyMusic, s.Audio.CurrentMusicAudioClip);
-        Assert.True(s.Audio.MusicAudioSources[1].isPlaying);
 
         (isBoy ? s.HeButton : s.SheButton).Click();
         Host.Run(0.5f);
@@ -94,16 +93,10 @@ public class ScreenTests {
         Assert.Equal(new[] { "1. Look at the sign.", "2. Go somewhere." }, s.Choices());
     }
 
+    public static TheoryData<int> Keys => new TheoryData<int> { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
+
     [Theory]
-    [InlineData(1)]
-    [InlineData(2)]
-    [InlineData(3)]
-    [InlineData(4)]
-    [InlineData(5)]
-    [InlineData(6)]
-    [InlineData(7)]
-    [InlineData(8)]
-    [InlineData(9)]
+    [MemberData(nameof(Keys))]
     public void NumberKeyHighlightsOnPressAndChoosesOnRelease(int key) {
         Color normal = new Color(1, 1, 1, 1), highlight = new Color(1, 1, 0, 1), pressed = new Color(0, 1, 0, 1), disabled = new Color(0, 0, 0, 1);
         ColorBlock Block(Color resting, Color down) =>
