@@ -250,32 +250,6 @@ public class AreaTests {
         f.InteractWithHotDogVendor();
         Assert.Equal("No hot dogs for you.", Last(s));
 
-        f.LearnKipName();
-        Assert.Equal("Approach Kip to the north.", f.ApproachKipOption.OptionText);
-        Assert.Contains("old lady at a white table", f.LookWest.LookDescription);
-        f.InteractWithChocolateFountain();
-        Assert.Equal("Chocolate.", Last(s));
-        s.Dictionary.TranslateTerm("Help");
-        f.HotDogGet();
-        s.Dictionary.TranslateTerm("I");
-        f.InteractWithKip();
-        Assert.Equal("Kip follows.", Last(s));
-        f.InteractWithChocolateFountain();
-        Assert.Equal("The lady smiles.", Last(s));
-
-        f.KipFollow();
-        f.HelpedLady();
-        f.InteractWithHotDogVendor();
-        Assert.Equal("Ending.", Last(s));
-        Assert.Equal(f.AlternateLeaveFoodCourt, s.Parent.SubOptions[3]);
-        Assert.False(s.ToShop || f.YoungBoyInteractOption || f.ChocolateFountainInteractOption);
-        Assert.Contains("no longer present", f.LookNorth.LookDescription);
-    }
-
-    [Fact]
-    public void KipAndTheFountainFallBackWhenOnlyPartIsKnown() {
-        ExampleScene s = Load();
-        FoodCourtRoom f = FoodCourt(s);
         s.Dictionary.TranslateTerm("Help");
         f.InteractWithKip();
         Assert.Equal("Kip stares.", Last(s));
@@ -284,5 +258,22 @@ public class AreaTests {
         Assert.Equal("Kip talks.", Last(s));
         f.InteractWithChocolateFountain();
         Assert.Equal("Busy stage.", Last(s));
+
+        f.LearnKipName();
+        Assert.Equal("Approach Kip to the north.", f.ApproachKipOption.OptionText);
+        Assert.Contains("old lady at a white table", f.LookWest.LookDescription);
+        f.InteractWithChocolateFountain();
+        Assert.Equal("The lady smiles.", Last(s));
+        f.HotDogGet();
+        f.InteractWithKip();
+        Assert.Equal("Kip follows.", Last(s));
+
+        f.KipFollow();
+        f.HelpedLady();
+        f.InteractWithHotDogVendor();
+        Assert.Equal("Ending.", Last(s));
+        Assert.Equal(f.AlternateLeaveFoodCourt, s.Parent.SubOptions[3]);
+        Assert.False(s.ToShop || f.YoungBoyInteractOption || f.ChocolateFountainInteractOption);
+        Assert.Contains("no longer present", f.LookNorth.LookDescription);
     }
 }

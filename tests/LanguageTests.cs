@@ -50,30 +50,35 @@ public class LanguageTests {
 
     [Fact]
     public void NoticeSlidesInBeanishCrossfadesToEnglishAndSlidesOutOneAtATime() {
-        ExampleScene s = Play.Load();
+        Color blue = new Color(0.2f, 0.4f, 0.6f, 1f), red = new Color(1f, 0f, 0f, 1f);
+        ExampleScene s = Play.Load(x => (x.Notice.TranslationNotificationBackground.color, x.Notice.EnglishText.color) = (blue, red));
         TranslationNotification n = s.Notice;
         RectTransform notice = n.TranslationNotificationBackground.rectTransform;
+        void Shown(float anchor, float x, float background, float beanish, string texts) {
+            Assert.Equal((new Vector2(anchor, 0.35f), new Vector2(anchor, 0.35f), new Vector3(x, -15f, 0f)), (notice.anchorMin, notice.anchorMax, notice.anchoredPosition3D));
+            Assert.Equal((blue with { a = background }, red with { a = beanish }, red with { a = texts == null ? 0f : 1f - beanish }),
+                (n.TranslationNotificationBackground.color, n.BeanishText.color, n.EnglishText.color));
+            Assert.Equal(texts ?? "|", Play.Plain(n.BeanishText.text + "|" + n.EnglishText.text));
+        }
+        Shown(1f, 450f, 0f, 0f, null);
         n.ProcessNotification("Mall", "Glorp");
         n.ProcessNotification("Shop", "Zib");
         Host.Run(0.4f);
-        Assert.Equal(new Vector2(1f, 0.35f), notice.anchorMin);
-        Assert.Equal("<style=MajorBeanish>Glorp</style>", n.BeanishText.text);
+        Shown(1f, 450f, 1f, 1f, "Glorp|Mall");
         Host.Run(0.2f);
         Assert.Equal(new[] { n.NotificationSound }, s.Audio.SFXAudioSources[1].OneShots);
         Assert.InRange(notice.anchorMin.x, 0.84f, 0.99f);
         Host.Run(0.6f);
-        Assert.Equal(new Vector2(0.83f, 0.35f), notice.anchorMin);
-        Assert.Equal(new Vector3(0f, -15f, 0f), notice.anchoredPosition3D);
-        Assert.Equal((1f, 0f), (n.BeanishText.color.a, n.EnglishText.color.a));
+        Shown(0.83f, 0f, 1f, 1f, "Glorp|Mall");
 
-        n.ChangeVisiblePosition(new Vector3(0f, -15f, 0f), new Vector2(0.66f, 0.35f), new Vector2(0.66f, 0.35f));
-        Assert.Equal(0.66f, notice.anchorMin.x);
+        n.ChangeVisiblePosition(new Vector3(5f, -15f, 0f), new Vector2(0.66f, 0.35f), new Vector2(0.66f, 0.35f));
+        Shown(0.66f, 5f, 1f, 1f, "Glorp|Mall");
         Host.Run(1.6f);
-        Assert.Equal((0f, 1f), (n.BeanishText.color.a, n.EnglishText.color.a));
-        Assert.Equal("<style=MajorEnglish>Mall</style>", n.EnglishText.text);
-        Host.Run(4.5f);
-        Assert.Equal(new Vector2(1f, 0.35f), notice.anchorMin);
-        Assert.Equal("<style=MajorBeanish>Zib</style>", n.BeanishText.text);
+        Shown(0.66f, 5f, 1f, 0f, "Glorp|Mall");
+        Host.Run(3.5f);
+        Shown(0.66f, 5f, 1f, 0f, "Glorp|Mall");
+        Host.Run(1f);
+        Shown(1f, 450f, 1f, 1f, "Zib|Shop");
     }
 
     [Fact]
