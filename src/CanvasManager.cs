@@ -409,12 +409,11 @@ public class CanvasManager : MonoBehaviour {
 
     public void RemoveChoice(BaseOption choice) {
         bool foundChoice = false;
-        // Removes only the first match; the child at the same index is taken to be this choice's
-        // button.
+        // Removes only the first match, with the button listed beside it.
         for (int i = 0; i < CurrentChoices.Count && !foundChoice; i++) {
             if (CurrentChoices[i] == choice) {
                 foundChoice = true;
-                Destroy(ChoicePanel.GetChild(i).gameObject);
+                Destroy(CurrentChoiceButtons[i].gameObject);
                 CurrentChoiceButtons.RemoveAt(i);
                 CurrentChoices.RemoveAt(i);
                 UpdateChoiceNumbers();

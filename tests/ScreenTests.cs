@@ -192,6 +192,7 @@ public class ScreenTests {
     public void ParentWithNoSubOptionsRemovesItselfWhileShown() {
         ExampleScene s = Play.InAtrium();
         s.Canvas.AppendChoice(s.Option<ParentOption>("Nowhere."));
+        s.Canvas.AppendChoice(s.Option<ParentOption>("Elsewhere."));
         Host.Step();
         Host.Step();
         Assert.Equal(new[] { "1. Look at the sign.", "2. Hello?", "3. Go somewhere." }, s.Choices());
